@@ -583,9 +583,9 @@ namespace BellaNex
 
             sbnMusic.Close();
             finalSbnMusic.Close();
-            File.Delete(fileFolderPath.Text + "\\" + Path.GetFileNameWithoutExtension(tmpPath) + "_BN.tmp");
+            File.Delete(fileFolderPath.Text + "\\" + Path.GetFileName(tmpPath) + "_BN.tmp");
             musicList.Items[itemIndex].SubItems[3].Text = "変換済";
-            musicList.Items[itemIndex].SubItems[4].Text = Path.GetFileNameWithoutExtension(tmpPath) + "_BN.wav";
+            musicList.Items[itemIndex].SubItems[4].Text = Path.GetFileName(tmpPath) + "_BN.wav";
             musicList.Items[itemIndex].SubItems[6].Text = maxValue.ToString();
             musicList.Update();
 
