@@ -154,9 +154,9 @@ namespace BellaNex
 
             /* EQバンドの取得 (L/R表の行kがPRdataL[k]とPRdataR[k]になる) */
             T_PRdata[] PRdataL = ReadBands(dataGridViewLR, 2);
-            T_PRdata[] PRdataR = ReadBands(dataGridViewLR, 3);
-            T_PRdata[] PRdataGEQ = ReadBands(dataGridViewGEQ, 2);
-            if (PRdataL == null || PRdataR == null || PRdataGEQ == null)
+            T_PRdata[] PRdataR = (PRdataL == null) ? null : ReadBands(dataGridViewLR, 3);
+            T_PRdata[] PRdataGEQ = (PRdataR == null) ? null : ReadBands(dataGridViewGEQ, 2);
+            if (PRdataGEQ == null)
             {
                 return;
             }

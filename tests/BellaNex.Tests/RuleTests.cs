@@ -137,7 +137,7 @@ namespace BellaNex.Tests
                 form.textBoxLevelingFactor.Text = "x";
                 Assert.Equal(1, Answer(DialogResult.OK, () => form.buttonConvert.PerformClick()));
                 form.textBoxLevelingFactor.Text = "1.0";
-                form.dataGridViewGEQ.Rows.Add("1000", "Q", "3");
+                form.dataGridViewLR.Rows.Add("1000", "Q", "3", "0");
                 Assert.Equal(1, Answer(DialogResult.OK, () => form.buttonConvert.PerformClick()));
                 Assert.Equal("未変換", form.musicListView.Items[0].SubItems[3].Text);
             }
