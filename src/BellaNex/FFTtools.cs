@@ -54,9 +54,8 @@ namespace BellaNex
         {
             for (int k = 0; k < n; k++)
             {
-                double xr = are[k];
-                are[k] = xr - bim[k];
-                aim[k] = aim[k] + bre[k];
+                are[k] -= bim[k];
+                aim[k] += bre[k];
             }
             FFT(are, aim, n, true);
         }
