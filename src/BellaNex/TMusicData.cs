@@ -178,10 +178,12 @@ namespace BellaNex
 
                     if (!sbnMusic.LoadHeader())
                     {
+                        sbnMusic.Close();
                         return false;
                     }
                     if (!sbnMusic.Check(2, 44100, 16))
                     {
+                        sbnMusic.Close();
                         return false;
                     }
                     sbnMusic.Close();
@@ -596,7 +598,7 @@ namespace BellaNex
         /// Joins track itemIndex to the next one: the last Count-1 frames of this temp file (the
         /// filter tail) are added to the first Count-1 frames of the next. The first cutPoint
         /// summed frames stay at the end of this file and the rest start the next file, whose data
-        /// is shifted back by cutPoint frames. cutPoint must lie in 0..Count.
+        /// is shifted back by cutPoint frames. cutPoint must lie in 0..Count-1.
         /// </summary>
         public bool Joint(int itemIndex, int cutPoint, Tfilter sbnFilter)
         {
@@ -609,7 +611,7 @@ namespace BellaNex
                 MessageBox.Show("最終ファイルのため連続化できません");
                 return false;
             }
-            if ((cutPoint > sbnFilter.Count) || (cutPoint < 0))
+            if ((cutPoint >= sbnFilter.Count) || (cutPoint < 0))
             {
                 MessageBox.Show("連続化切断位置が不適正です");
                 return false;

@@ -53,6 +53,7 @@ namespace BellaNex
             }
             catch 
             {
+                wave_reader.Close();
                 MessageBox.Show("testSourceの読み込みに失敗しました。");
                 return false;
             }

@@ -242,9 +242,9 @@ namespace WavFileStream
                         }
                         else
                         {
-                            // Skipping by the declared size keeps the reader on the next chunk
-                            // header.
-                            BaseStream.Seek(u4chunksize, SeekOrigin.Current);//fmt_ data以外のチャンクを読み飛ばす
+                            // Skipping by the declared size, plus the pad byte of an odd-sized
+                            // chunk, keeps the reader on the next chunk header.
+                            BaseStream.Seek(u4chunksize + (u4chunksize & 1), SeekOrigin.Current);//fmt_ data以外のチャンクを読み飛ばす
                         }
                     }
                 }
@@ -483,7 +483,7 @@ namespace WavFileStream
                 BaseStream.Seek(0, SeekOrigin.Begin);
                 //RIFF WAVE
                 NameWrite("RIFF");
-                Write(FHeaderSize + FDataSize - 4);
+                Write(FHeaderSize + FDataSize - 8);
                 NameWrite("WAVE");
 
                 NameWrite("fmt ");

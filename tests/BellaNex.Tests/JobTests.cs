@@ -101,6 +101,8 @@ namespace BellaNex.Tests
                     Assert.InRange(output[1][i] - er[i] * 32766 / peak, -2, 2);
                 }
                 Assert.Equal(Convert.ToString(46 + n * 4), row.SubItems[5].Text);
+                // The RIFF size field counts the file less its first 8 bytes.
+                Assert.Equal(46 + n * 4 - 8, BitConverter.ToInt32(File.ReadAllBytes(Path.Combine(folder, "01.intro_BN.wav")), 4));
             }
         }
 
@@ -120,8 +122,14 @@ namespace BellaNex.Tests
                 form.comboBoxLevelMode.SelectedItem = "individual";
                 form.comboBoxReQuantizationMode.SelectedItem = "Rounding";
                 form.comboBoxResolution.SelectedItem = "24bit";
-                form.textBoxCuttingPoint.Text = "4943";
                 form.textBoxLevelingFactor.Text = "1.0";
+
+                // The summed tail is Count-1 frames long, so a cutting point of Count is refused.
+                form.textBoxCuttingPoint.Text = FilterRows.ToString();
+                Assert.Equal(1, Answer(DialogResult.OK, () => form.buttonConvert.PerformClick()));
+                Assert.False(File.Exists(Path.Combine(folder, "a_BN.wav")));
+
+                form.textBoxCuttingPoint.Text = "4943";
                 form.buttonConvert.PerformClick();
 
                 // Joined, the two files are one convolution of the tracks played in a row, cut
