@@ -867,7 +867,7 @@ namespace BellaNex
         /// </summary>
         private void GetErrFeedbackFilter(int blkSize)
         {
-            double F00020 = 1 / (1 + 1e-6 * blkSize * blkSize * 4 * Math.Pow(2, 30));   /* 誤差低減パラメータ*/
+            double errReductionParam = 1 / (1 + 1e-6 * blkSize * blkSize * 4 * Math.Pow(2, 30));   /* 誤差低減パラメータ*/
             int i;
             double w;
 
@@ -902,8 +902,8 @@ namespace BellaNex
             {
                 // Inverse of the blended power spectrum; its inverse FFT gives the autocorrelation
                 // terms used below.
-                Lre[i] = 1 / (F00020 * (Lre[i] * Lre[i] + Lim[i] * Lim[i]) + (1 - F00020) * Ptq[i]);
-                Lim[i] = 1 / (F00020 * (Rre[i] * Rre[i] + Rim[i] * Rim[i]) + (1 - F00020) * Ptq[i]);
+                Lre[i] = 1 / (errReductionParam * (Lre[i] * Lre[i] + Lim[i] * Lim[i]) + (1 - errReductionParam) * Ptq[i]);
+                Lim[i] = 1 / (errReductionParam * (Rre[i] * Rre[i] + Rim[i] * Rim[i]) + (1 - errReductionParam) * Ptq[i]);
             }
             for (i = blkSize + 1; i < (blkSize * 2); i++)
             {
