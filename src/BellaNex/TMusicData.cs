@@ -873,7 +873,7 @@ namespace BellaNex
 
             for (i = 0; i < (blkSize * 2); i++)
             {
-                w = 0.5 - 0.5 * Math.Cos(2 * Pi * i / (blkSize * 2 - 1));
+                w = 0.5 - 0.5 * Math.Cos(2 * Math.PI * i / (blkSize * 2 - 1));
                 Lre[i] = Lre[i] * w;
                 Lim[i] = Lim[i] * w;
             }
@@ -981,7 +981,7 @@ namespace BellaNex
             int i;
             int np_abs = Math.Abs(np);
 
-            ARG = -2 * Pi / np;
+            ARG = -2 * Math.PI / np;
             for (i = 0; i < (np_abs >> 1); i++)
             {
                 wre[i] = Math.Cos(ARG * i);
@@ -1068,7 +1068,6 @@ namespace BellaNex
         double[] ER = new double[1536];
         int[] ReqL = new int[1024];
         int[] ReqR = new int[1024];
-        double Pi = 3.141592653589793;
 
         double[] wre = new double[0x10000], wim = new double[0x10000];
         double[,] rLmat = new double[513, 513], rRmat = new double[513, 513];
