@@ -489,7 +489,7 @@ namespace WavFileStream
                 NameWrite("fmt ");
                 // The fmt chunk is always declared as 18 bytes so cbSize is included, which makes
                 // this header 12 + 8 + 18 + 8 = 46 bytes long.
-                this.Write((Int32)18);
+                this.Write(18);
 
                 Write(FWFormatTag);
                 Write(FNChannels);
