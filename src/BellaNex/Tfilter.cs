@@ -251,8 +251,6 @@ namespace BellaNex
                 /*奇特性合成*/
                 re = FilterTools.PEre(PRdataGEQ, PRcountGEQ, (fclk * i) / Count);
                 im = FilterTools.PEim(PRdataGEQ, PRcountGEQ, (fclk * i) / Count);
-                wre = re;
-                wim = im;
 
                 // The real part is saved first because the imaginary update needs the value from
                 // before the multiply.
@@ -262,8 +260,8 @@ namespace BellaNex
                 cre[Count - i] = cre[i];
                 cim[Count - i] = -cim[i];
                 tre = dre[i];
-                dre[i] = dre[i] * wre - dim[i] * wim;
-                dim[i] = dim[i] * wre + tre * wim;
+                dre[i] = dre[i] * re - dim[i] * im;
+                dim[i] = dim[i] * re + tre * im;
                 dre[Count - i] = dre[i];
                 dim[Count - i] = -dim[i];
             }
