@@ -34,16 +34,16 @@ namespace BellaNex
             }
             WavFileReader wave_reader = new WavFileReader(fs);
             wave_reader.LoadHeader();
-            // DataSize is in bytes. Dividing by 2 gives 16-bit samples, and dividing by 128*1024
+            // DataSize is in bytes. Dividing by 2 gives 16-bit samples, and dividing by size
             // gives whole blocks. A partial last block is dropped. For example, 1,000,000 bytes is
             // 500,000 samples, which makes 3 blocks.
-            count = (int)wave_reader.DataSize /128/1024 / 2;
+            count = (int)wave_reader.DataSize / size / 2;
             int i, j;
             try
             {
                 for (i = 0; i < count; i++)
                 {
-                    for (j = 0; j < 128 * 1024; j++)
+                    for (j = 0; j < size; j++)
                     {
                         // If count is above 30, the first index goes past the array bounds. That
                         // throws here and is reported as a read failure.
@@ -69,10 +69,10 @@ namespace BellaNex
             WavFileReader wav = new WavFileReader(strm);
             wav.LoadHeader();
             // This uses the same block count as loadData: bytes / 2 / 131072, rounded down.
-            count = (int)wav.DataSize / 128 / 1024 / 2;
+            count = (int)wav.DataSize / size / 2;
             for (int i = 0; i < count; i++)
             {
-                for (int j = 0; j < 128*1024; j++)
+                for (int j = 0; j < size; j++)
                 {
                     data[i, j] = wav.ReadInt16();
                 }
