@@ -194,7 +194,7 @@ namespace BellaNex
 
         /// <summary>
         /// Overlap-save convolution of one track with the 2x2 filter (L-&gt;L, R-&gt;L, L-&gt;R,
-        /// R-&gt;L paths) in blocks of Count frames, using an FFT of size 2*Count. Output is
+        /// R-&gt;R paths) in blocks of Count frames, using an FFT of size 2*Count. Output is
         /// interleaved float L/R in _BN.tmp; the peak absolute value is shown in column 6. Returns
         /// false if cancelled, leaving the partial temp file.
         /// </summary>
